@@ -22,4 +22,6 @@ class Translation
         }
         return false;
     }
+
+    public static Z9Creator z9_creator_instance_ = new Z9Creator();
 }
