@@ -18,14 +18,16 @@ class EventReceiver
     /// </summary>
     private static string GetAssemblyPathFromRegistry()
     {
-        RegistryKey myKey = Registry.LocalMachine.CreateSubKey(registry_location_);
-        if (myKey == null) return GetAssemblyDirectory();
+        using (RegistryKey myKey = Registry.LocalMachine.CreateSubKey(registry_location_))
+        {
+            if (myKey == null) return GetAssemblyDirectory();
 
-        string[] nameList = myKey.GetValueNames();
-        if (!Array.Exists<string>(nameList, EqualValueName)) return GetAssemblyDirectory();
+            string[] nameList = myKey.GetValueNames();
+            if (!Array.Exists<string>(nameList, EqualValueName)) return GetAssemblyDirectory();
 
 
-        return myKey.GetValue(value_name_).ToString();
+            return myKey.GetValue(value_name_).ToString();
+        }
     }
 
     private static string GetAssemblyDirectory()
@@ -43,9 +45,9 @@ class EventReceiver
     {
         foreach (var depend_assembly in Assembly.GetExecutingAssembly().GetReferencedAssemblies())
         {
-            if (depend_assembly.FullName.Substring(0, depend_assembly.FullName.IndexOf(",")) == args.Name.Substring(0, args.Name.IndexOf(",")))
+            if (depend_assembly.FullName.Substring(0, depend_assembly.FullName.IndexOf(",")) == args.Name.Split(',')[0])
             {
-                var assembly_path = GetAssemblyPathFromRegistry() + "\\" + (args.Name.Substring(0, args.Name.IndexOf(","))) + ".dll";
+                var assembly_path = GetAssemblyPathFromRegistry() + "\\" + (args.Name.Split(',')[0]) + ".dll";
                 var assembly = Assembly.LoadFrom(assembly_path);
 
                 return assembly;

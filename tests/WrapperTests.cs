@@ -24,19 +24,23 @@ unsafe public class WrapperTests
         var location = (string)typeof(EventReceiver).GetField("registry_location_", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
         var args = new ResolveEventArgs("Z9Connection, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null");
         string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName;
+        // Mono closes every open handle on a key when the resolver closes its own, so each step opens one.
         using (RegistryKey key = Registry.LocalMachine.CreateSubKey(location))
         {
-            try
-            {
-                key.SetValue("AssemblyPath", folder);
-                var missing = Assert.Throws<FileNotFoundException>(() => EventReceiver.ResolveEventHandler(null, args));
-                Assert.Contains(folder, missing.FileName ?? missing.Message);
-            }
-            finally
+            key.SetValue("AssemblyPath", folder);
+        }
+        try
+        {
+            var missing = Assert.Throws<FileNotFoundException>(() => EventReceiver.ResolveEventHandler(null, args));
+            Assert.Contains(folder, missing.FileName ?? missing.Message);
+        }
+        finally
+        {
+            using (RegistryKey key = Registry.LocalMachine.CreateSubKey(location))
             {
                 key.DeleteValue("AssemblyPath", false);
-                Directory.Delete(folder);
             }
+            Directory.Delete(folder);
         }
         Assert.Equal("Z9Connection", EventReceiver.ResolveEventHandler(null, args).GetName().Name);
         Assert.Null(EventReceiver.ResolveEventHandler(null, new ResolveEventArgs("Unreferenced, Version=1.0.0.0")));
