@@ -10,7 +10,7 @@ unsafe class Program
     {
         void* z9_translator = Z9OnGuardWrapper.Create();
 
-        var badge = new _BADGE3 { CardNumber = 1001, Unid = 1, FacilityCode = 42, DoorModeOverride = 255 };
+        var badge = new _BADGE3 { CardNumber = 1001, Unid = 1, FacilityCode = 42, DmPolicyOverride = 255 };
         badge.ValidFrom = new DATE_TIME { year = 2026, month = 1, day = 1 };
         badge.ValidTo = new DATE_TIME { year = 2027, month = 1, day = 1 };
         for (int i = 0; i < 4; i++) badge.PassCode[i] = (byte)('1' + i);

@@ -53,7 +53,7 @@ public class AddBadgeTranslator : ITranslator
         } while (acl_index < 616);
 
         int? dm_policy_override;
-        byte dm_policy_oe = badge_->DoorModeOverride;
+        byte dm_policy_oe = badge_->DmPolicyOverride;
 
         // 255 means no override and maps to null.
         if (dm_policy_oe != 255) dm_policy_override = dm_policy_oe;
@@ -66,7 +66,7 @@ public class AddBadgeTranslator : ITranslator
             (int)badge_->ValidFrom.hour, (int)badge_->ValidFrom.min, (int)badge_->ValidFrom.second, System.DateTimeKind.Utc),
             new DateTime((int)badge_->ValidTo.year, (int)badge_->ValidTo.month, (int)badge_->ValidTo.day,
             (int)badge_->ValidTo.hour, (int)badge_->ValidTo.min, (int)badge_->ValidTo.second, System.DateTimeKind.Utc),
-            pin_psc, badge_->IsBlackList == 1, badge_->DoorModeOverRide == 1,
+            pin_psc, badge_->IsBlackList == 1, badge_->DoorModeOverride == 1,
             dm_policy_override, multi_acls.ToArray()));
     }
 

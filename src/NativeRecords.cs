@@ -28,11 +28,11 @@ unsafe public struct _BADGE3
     /// <summary>
     /// The door mode policy, 255 for none.
     /// </summary>
-    [FieldOffset(57)] public byte DoorModeOverride;
+    [FieldOffset(57)] public byte DmPolicyOverride;
     /// <summary>
     /// 1 when the badge overrides the door mode.
     /// </summary>
-    [FieldOffset(58)] public byte DoorModeOverRide;
+    [FieldOffset(58)] public byte DoorModeOverride;
     [FieldOffset(104)] public fixed int AccessLevels[128];
 }
 

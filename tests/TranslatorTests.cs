@@ -24,7 +24,7 @@ unsafe public class TranslatorTests
 
     private static _BADGE3 NewBadge(string pass_code)
     {
-        var badge = new _BADGE3 { CardNumber = 123456789012, Unid = 7, FacilityCode = 42, IsBlackList = 1, DoorModeOverride = 3, DoorModeOverRide = 1 };
+        var badge = new _BADGE3 { CardNumber = 123456789012, Unid = 7, FacilityCode = 42, IsBlackList = 1, DmPolicyOverride = 3, DoorModeOverride = 1 };
         badge.ValidFrom = new DATE_TIME { year = 2026, month = 1, day = 2, hour = 3, min = 4, second = 5 };
         badge.ValidTo = new DATE_TIME { year = 2027, month = 12, day = 31, hour = 23, min = 59, second = 58 };
         for (int i = 0; i < pass_code.Length; i++) badge.PassCode[i] = (byte)pass_code[i];
@@ -163,7 +163,7 @@ unsafe public class TranslatorTests
         var record = NewBadge("");
         record.AccessLevels[1] = 0;
         record.AccessLevels[2] = 9;
-        record.DoorModeOverride = 255;
+        record.DmPolicyOverride = 255;
         var badge = Perform<AddModifyCredentialAction>(new AddBadgeTranslator(&record, 0)).Badge;
         Assert.Equal(new[] { 5 }, badge.AccessLevels);
         Assert.Null(badge.DmPolicyOverride);
