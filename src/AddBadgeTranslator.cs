@@ -53,19 +53,18 @@ public class AddBadgeTranslator : ITranslator
         } while (acl_index < 616);
 
         int? dm_policy_override;
-        byte dm_policy_oe = badge_->DmPolicyOverride;
 
         // 255 means no override and maps to null.
-        if (dm_policy_oe != 255) dm_policy_override = dm_policy_oe;
+        if (badge_->DmPolicyOverride != 255) dm_policy_override = badge_->DmPolicyOverride;
         else dm_policy_override = null;
 
         // Out-of-range date fields, such as month 0, make DateTime throw; Translation catches that
         // and returns false.
         return new AddModifyCredentialAction(new Badge(badge_->Unid, badge_->CardNumber, badge_->FacilityCode,
-            new DateTime((int)badge_->ValidFrom.year, (int)badge_->ValidFrom.month, (int)badge_->ValidFrom.day,
-            (int)badge_->ValidFrom.hour, (int)badge_->ValidFrom.min, (int)badge_->ValidFrom.second, System.DateTimeKind.Utc),
-            new DateTime((int)badge_->ValidTo.year, (int)badge_->ValidTo.month, (int)badge_->ValidTo.day,
-            (int)badge_->ValidTo.hour, (int)badge_->ValidTo.min, (int)badge_->ValidTo.second, System.DateTimeKind.Utc),
+            new DateTime(badge_->ValidFrom.year, badge_->ValidFrom.month, badge_->ValidFrom.day,
+            badge_->ValidFrom.hour, badge_->ValidFrom.min, badge_->ValidFrom.second, DateTimeKind.Utc),
+            new DateTime(badge_->ValidTo.year, badge_->ValidTo.month, badge_->ValidTo.day,
+            badge_->ValidTo.hour, badge_->ValidTo.min, badge_->ValidTo.second, DateTimeKind.Utc),
             pin_psc, badge_->IsBlackList == 1, badge_->DoorModeOverride == 1,
             dm_policy_override, multi_acls.ToArray()));
     }

@@ -33,8 +33,7 @@ class EventReceiver
     private static string GetAssemblyDirectory()
     {
         UriBuilder uri = new UriBuilder(Assembly.GetExecutingAssembly().CodeBase);
-        string path = Path.GetDirectoryName(Uri.UnescapeDataString(uri.Path));
-        return path;
+        return Path.GetDirectoryName(Uri.UnescapeDataString(uri.Path));
     }
     /// <summary>
     /// Only referenced assemblies are loaded, matched by simple name, the text before the first
@@ -47,10 +46,8 @@ class EventReceiver
         {
             if (depend_assembly.FullName.Substring(0, depend_assembly.FullName.IndexOf(",")) == args.Name.Split(',')[0])
             {
-                var assembly_path = GetAssemblyPathFromRegistry() + "\\" + (args.Name.Split(',')[0]) + ".dll";
-                var assembly = Assembly.LoadFrom(assembly_path);
-
-                return assembly;
+                var assembly_path = GetAssemblyPathFromRegistry() + "\\" + args.Name.Split(',')[0] + ".dll";
+                return Assembly.LoadFrom(assembly_path);
             }
         }
 

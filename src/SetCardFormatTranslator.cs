@@ -24,7 +24,7 @@ public class SetCardFormatTranslator : ITranslator
 
         // Shared by ref across every Translate call, so element numbers follow call order with no
         // gaps or repeats.
-        int current_element = 0;//local variable to keep element udpated
+        int current_element = 0;
 
         // Type 6 has no separate facility or issue code elements. Its parity falls to the
         // offset-based default branches.
@@ -54,8 +54,7 @@ public class SetCardFormatTranslator : ITranslator
         binary_format.ReverseBytes = false;
 
         // Only flag bit value 2 is checked; other flag bits are ignored here.
-        byte support_reverse_read = (byte)((card_format_->Flags & 2) != 0 ? 1 : 0);
-        binary_format.SupportReverseRead = support_reverse_read != 0;//it will output to bool.
+        binary_format.SupportReverseRead = (card_format_->Flags & 2) != 0;
 
         return new SetCardFormatAction(card_format_->Unid, binary_format);
     }
@@ -70,12 +69,12 @@ public class SetCardFormatTranslator : ITranslator
             var item = new BinaryElement();
             item.Type = BinaryElementType.ExtField;
             item.Num = elementIndex++;
-            item.Start = (int)(card_format_->Data.FacilityCode.StartBit);
-            item.Len = (int)(card_format_->Data.FacilityCode.Length);
+            item.Start = card_format_->Data.FacilityCode.StartBit;
+            item.Len = card_format_->Data.FacilityCode.Length;
             item.ExtFieldBinaryElement = new FieldBinaryElement()
             {
                 Field = DataFormatField.FacilityCode,
-                Add = SpCoreProtoUtil.ToBigIntegerData((uint)card_format_->Data.FacilityCode.Mask)
+                Add = SpCoreProtoUtil.ToBigIntegerData(card_format_->Data.FacilityCode.Mask)
             };
 
             binaryFormat.Elements.Add(item);
@@ -90,12 +89,12 @@ public class SetCardFormatTranslator : ITranslator
         var item = new BinaryElement();
         item.Type = BinaryElementType.ExtField;
         item.Num = elementIndex++;
-        item.Start = (int)(card_format_->Data.CardNumber.StartBit);
-        item.Len = (int)(card_format_->Data.CardNumber.Length);
+        item.Start = card_format_->Data.CardNumber.StartBit;
+        item.Len = card_format_->Data.CardNumber.Length;
         item.ExtFieldBinaryElement = new FieldBinaryElement()
         {
             Field = DataFormatField.CardNumber,
-            Add = SpCoreProtoUtil.ToBigIntegerData((uint)card_format_->Data.CardNumber.Mask)
+            Add = SpCoreProtoUtil.ToBigIntegerData(card_format_->Data.CardNumber.Mask)
         };
 
         binaryFormat.Elements.Add(item);
@@ -113,8 +112,8 @@ public class SetCardFormatTranslator : ITranslator
             var item = new BinaryElement();
             item.Type = BinaryElementType.ExtField;
             item.Num = elementIndex++;
-            item.Start = (int)(card_format_->Data.CardNumber.StartBit);
-            item.Len = (int)(card_format_->Data.CardNumber.Length);
+            item.Start = card_format_->Data.CardNumber.StartBit;
+            item.Len = card_format_->Data.CardNumber.Length;
             item.ExtFieldBinaryElement = new FieldBinaryElement() { Field = DataFormatField.CardNumber };
             binaryFormat.Elements.Add(item);
         }
@@ -122,12 +121,12 @@ public class SetCardFormatTranslator : ITranslator
             var item = new BinaryElement();
             item.Type = BinaryElementType.ExtField;
             item.Num = elementIndex++;
-            item.Start = (int)(card_format_->Data.FacilityCode.StartBit);
-            item.Len = (int)(card_format_->Data.FacilityCode.Length);
+            item.Start = card_format_->Data.FacilityCode.StartBit;
+            item.Len = card_format_->Data.FacilityCode.Length;
             item.ExtFieldBinaryElement = new FieldBinaryElement()
             {
                 Field = DataFormatField.CardNumber,
-                Multiply = SpCoreProtoUtil.ToBigIntegerData((uint)card_format_->Data.CardNumber.Mask)
+                Multiply = SpCoreProtoUtil.ToBigIntegerData(card_format_->Data.CardNumber.Mask)
             };
 
             binaryFormat.Elements.Add(item);
@@ -144,8 +143,8 @@ public class SetCardFormatTranslator : ITranslator
             var item = new BinaryElement();
             item.Type = BinaryElementType.ExtField;
             item.Num = elementIndex++;
-            item.Start = (int)(card_format_->Data.IssueCode.StartBit);
-            item.Len = (int)(card_format_->Data.IssueCode.Length);
+            item.Start = card_format_->Data.IssueCode.StartBit;
+            item.Len = card_format_->Data.IssueCode.Length;
             item.ExtFieldBinaryElement = new FieldBinaryElement() { Field = DataFormatField.IssueCode };
 
             binaryFormat.Elements.Add(item);

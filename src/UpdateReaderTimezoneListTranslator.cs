@@ -23,9 +23,9 @@ class UpdateReaderTimezoneListTranslator : ITranslator
         for (var i = 0; i < reader_timezone_list_->TzCount; i++)
         {
             ScheduledDoorModePolicy policy = new ScheduledDoorModePolicy();
-            policy.SchedUnid = (reader_timezone_list_->TzUnids)[i];
+            policy.SchedUnid = reader_timezone_list_->TzUnids[i];
             // Each door mode byte is passed as a char to the OnGuard door mode conversion.
-            policy.DoorModeType = Utilities.ConvertDoorModeToType(Utilities.ConvertOnGuardDoorMode((char)(reader_timezone_list_->DoorModes)[i]));
+            policy.DoorModeType = Utilities.ConvertDoorModeToType(Utilities.ConvertOnGuardDoorMode((char)reader_timezone_list_->DoorModes[i]));
             policies.Add(policy);
         }
         return new UpdateScheduledDoorModeAction(panel_id_, reader_timezone_list_->DefRdrUnid, policies.ToArray());
